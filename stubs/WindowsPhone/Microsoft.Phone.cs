@@ -3,6 +3,8 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
@@ -30,14 +32,34 @@ namespace Microsoft.Phone.Controls
         public PageOrientation Orientation { get; set; }
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
+
+        internal void OnBackKeyPress(CancelEventArgs e)
+        {
+            this.BackKeyPress?.Invoke(this, e);
+        }
     }
 
     public class PhoneApplicationFrame : ContentControl
     {
+        public PhoneApplicationFrame()
+        {
+            WindowsPhone.Phone.Current.Frame = this;
+        }
+
         public event EventHandler<NavigationEventArgs> Navigated;
 
+        // shows the page of the .xaml's x:Class on the phone's 480x800 screen
         public bool Navigate(Uri source)
         {
+            Type type = WindowsPhone.XamlReader.ClassOf(Application.Current.GetType().Assembly, source.OriginalString.TrimStart('/'));
+            PhoneApplicationPage page = (PhoneApplicationPage)Activator.CreateInstance(type);
+            page.ActualWidth = 480;
+            page.ActualHeight = 800;
+            this.Content = page;
+            NavigationEventArgs e = new NavigationEventArgs(source);
+            page.NavigatedTo(e);
+            this.Navigated?.Invoke(this, e);
+            page.OnLoaded();
             return true;
         }
     }
@@ -52,9 +74,20 @@ namespace Microsoft.Phone.Controls
         public Uri Uri { get; }
     }
 
+    // fetches its Source with HttpClient, which honours http_proxy; its events come on the UI thread
     public class WebBrowser : Control
     {
-        public Uri Source { get; set; }
+        internal string Text = "";
+
+        private Uri source;
+
+        private int navigations;
+
+        public Uri Source
+        {
+            get { return this.source; }
+            set { this.Navigate(value); }
+        }
 
         public bool IsScriptEnabled { get; set; }
 
@@ -66,13 +99,47 @@ namespace Microsoft.Phone.Controls
 
         public event NavigationFailedEventHandler NavigationFailed;
 
-        public void Navigate(Uri uri)
+        public async void Navigate(Uri uri)
         {
-            this.Source = uri;
+            int navigation = ++this.navigations;
+            this.source = uri;
+            WindowsPhone.Phone.Current.Print("[browser] navigating " + uri.AbsoluteUri);
+            this.Navigating?.Invoke(this, new NavigatingEventArgs(uri));
+
+            string html = null;
+            string failure = null;
+            try
+            {
+                using (HttpClient client = new HttpClient())
+                {
+                    html = await client.GetStringAsync(uri);
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
+
+            if (navigation != this.navigations)
+            {
+                return; // a newer navigation has taken its place
+            }
+            if (failure != null)
+            {
+                WindowsPhone.Phone.Current.Print("[browser] failed " + uri.AbsoluteUri + ": " + failure);
+                this.NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
+                return;
+            }
+            WindowsPhone.Phone.Current.Print("[browser] loaded " + uri.AbsoluteUri);
+            this.NavigateToString(html);
+            this.Navigated?.Invoke(this, new NavigationEventArgs(uri));
+            this.LoadCompleted?.Invoke(this, new NavigationEventArgs(uri));
         }
 
         public void NavigateToString(string html)
         {
+            html = Regex.Replace(html, "<(style|script).*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            this.Text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), "\\s+", " ").Trim());
         }
     }
 }
@@ -119,6 +186,11 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<LaunchingEventArgs> Launching;
 
         public event EventHandler<ActivatedEventArgs> Activated;
+
+        internal void OnLaunching()
+        {
+            this.Launching?.Invoke(this, new LaunchingEventArgs());
+        }
     }
 }
 
@@ -130,6 +202,7 @@ namespace Microsoft.Phone.Tasks
 
         public void Show()
         {
+            WindowsPhone.Phone.ShowTask(this);
         }
     }
 
@@ -143,6 +216,7 @@ namespace Microsoft.Phone.Tasks
 
         public void Show()
         {
+            WindowsPhone.Phone.ShowTask(this);
         }
     }
 
@@ -152,6 +226,7 @@ namespace Microsoft.Phone.Tasks
 
         public void Show()
         {
+            WindowsPhone.Phone.ShowTask(this);
         }
     }
 
@@ -167,6 +242,7 @@ namespace Microsoft.Phone.Tasks
 
         public void Show()
         {
+            WindowsPhone.Phone.ShowTask(this);
         }
     }
 }
@@ -205,8 +281,16 @@ namespace Microsoft.Xna.Framework.Media
 {
     public class MediaLibrary
     {
+        // keeps the picture in the "Saved Pictures" folder beside the phone program
         public void SavePicture(string name, Stream source)
         {
+            string path = Path.Combine(AppContext.BaseDirectory, "Saved Pictures", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (FileStream file = File.Create(path))
+            {
+                source.CopyTo(file);
+            }
+            WindowsPhone.Phone.Current.Print("[media library] saved " + path);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Navigation;
+using WindowsPhone;
 
 namespace System.Windows.Controls
 {
@@ -57,6 +58,7 @@ namespace System.Windows.Controls
 
         public bool Focus()
         {
+            Phone.Current.Focused = this;
             return true;
         }
     }
@@ -102,6 +104,11 @@ namespace System.Windows.Controls
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
         {
         }
+
+        internal void NavigatedTo(NavigationEventArgs e)
+        {
+            this.OnNavigatedTo(e);
+        }
     }
 }
 
@@ -110,15 +117,50 @@ namespace System.Windows.Controls.Primitives
     public class ButtonBase : ContentControl
     {
         public event RoutedEventHandler Click;
+
+        internal void OnClick()
+        {
+            this.Click?.Invoke(this, new RoutedEventArgs());
+        }
     }
 
     public class RangeBase : Control
     {
-        public double Minimum { get; set; }
+        private double minimum;
 
-        public double Maximum { get; set; } = 1;
+        private double maximum = 1;
 
-        public double Value { get; set; }
+        private double value;
+
+        public double Minimum
+        {
+            get { return this.minimum; }
+            set { this.minimum = value; this.Value = this.value; }
+        }
+
+        public double Maximum
+        {
+            get { return this.maximum; }
+            set { this.maximum = value; this.Value = this.value; }
+        }
+
+        // kept between Minimum and Maximum; ValueChanged only when it changes
+        public double Value
+        {
+            get
+            {
+                return this.value;
+            }
+            set
+            {
+                double old = this.value;
+                this.value = Math.Max(this.minimum, Math.Min(this.maximum, value));
+                if (this.value != old)
+                {
+                    this.ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(old, this.value));
+                }
+            }
+        }
 
         public event RoutedPropertyChangedEventHandler<double> ValueChanged;
     }

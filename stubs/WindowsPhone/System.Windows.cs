@@ -1,11 +1,15 @@
 // Stand-in for the Windows Phone 7.1 SDK: System.Windows and its threading, input and navigation types,
 // only what WP Bench calls or its XAML sets.
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
+using WindowsPhone;
 
 namespace System.Windows
 {
@@ -57,6 +61,29 @@ namespace System.Windows
         {
             // layout belongs to the renderer, which is not rebuilt
         }
+
+        // a finger on this element: the mouse events, a button's Click, then Tap, which bubbles to the parents
+        internal void OnTap()
+        {
+            this.MouseLeftButtonDown?.Invoke(this, new MouseButtonEventArgs());
+            this.MouseLeftButtonUp?.Invoke(this, new MouseButtonEventArgs());
+            this.MouseLeave?.Invoke(this, new MouseEventArgs());
+            (this as ButtonBase)?.OnClick();
+            for (UIElement element = this; element != null; element = element.Parent)
+            {
+                element.Tap?.Invoke(element, new GestureEventArgs());
+            }
+        }
+
+        internal void OnHold()
+        {
+            this.Hold?.Invoke(this, new GestureEventArgs());
+        }
+
+        internal void OnLostFocus()
+        {
+            this.LostFocus?.Invoke(this, new RoutedEventArgs());
+        }
     }
 
     public class FrameworkElement : UIElement
@@ -81,6 +108,11 @@ namespace System.Windows
             this.Names?.TryGetValue(name, out element);
             return element;
         }
+
+        internal void OnLoaded()
+        {
+            this.Loaded?.Invoke(this, new RoutedEventArgs());
+        }
     }
 
     public class Application
@@ -100,6 +132,7 @@ namespace System.Windows
 
         public static void LoadComponent(object component, Uri resourceLocator)
         {
+            XamlReader.Load(component, resourceLocator);
         }
     }
 
@@ -125,7 +158,7 @@ namespace System.Windows
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            return MessageBoxResult.OK;
+            return Phone.Current.ShowMessage(messageBoxText, caption, button);
         }
     }
 
@@ -178,27 +211,107 @@ namespace System.Windows.Interop
 
 namespace System.Windows.Threading
 {
+    // the UI thread's queue; the thread that runs it has a SynchronizationContext that posts to it
     public class Dispatcher
     {
         internal static Dispatcher Main;
 
+        private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+        internal Dispatcher()
+        {
+            Main = this;
+        }
+
+        internal bool Closed => this.queue.IsAddingCompleted;
+
         public void BeginInvoke(Action a)
         {
+            try
+            {
+                this.queue.Add(a);
+            }
+            catch (InvalidOperationException)
+            {
+                // the app has closed
+            }
+        }
+
+        internal void Run()
+        {
+            SynchronizationContext.SetSynchronizationContext(new Context(this));
+            foreach (Action a in this.queue.GetConsumingEnumerable())
+            {
+                a();
+            }
+        }
+
+        internal void Close()
+        {
+            this.queue.CompleteAdding();
+        }
+
+        private class Context : SynchronizationContext
+        {
+            private readonly Dispatcher dispatcher;
+
+            public Context(Dispatcher dispatcher)
+            {
+                this.dispatcher = dispatcher;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                this.dispatcher.BeginInvoke(() => d(state));
+            }
         }
     }
 
+    // ticks on the UI thread at its interval, with at most one tick waiting there
     public class DispatcherTimer
     {
+        private readonly Dispatcher dispatcher = Dispatcher.Main;
+
+        private Timer timer;
+
+        private object running;
+
+        private int waiting;
+
         public TimeSpan Interval { get; set; }
 
         public event EventHandler Tick;
 
         public void Start()
         {
+            this.Stop();
+            object run = this.running = new object();
+            this.timer = new Timer(this.Elapsed, run, this.Interval, this.Interval);
         }
 
         public void Stop()
         {
+            this.timer?.Dispose();
+            this.running = null;
+        }
+
+        private void Elapsed(object run)
+        {
+            if (this.dispatcher.Closed)
+            {
+                this.Stop();
+            }
+            else if (Interlocked.Exchange(ref this.waiting, 1) == 0)
+            {
+                this.dispatcher.BeginInvoke(() =>
+                {
+                    this.waiting = 0;
+                    if (this.running == run)
+                    {
+                        this.Tick?.Invoke(this, EventArgs.Empty);
+                    }
+                });
+            }
         }
     }
 }
