@@ -2,6 +2,7 @@
 // Drawing belongs to the renderer, which is not rebuilt.
 using System.Collections.Generic;
 using System.IO;
+using SkiaSharp;
 
 namespace System.Windows.Media
 {
@@ -170,8 +171,17 @@ namespace System.Windows.Media.Imaging
 
     public static class Extensions
     {
+        // a real JPEG of the target size; its pixels stay blank, as the renderer is not rebuilt
         public static void SaveJpeg(this WriteableBitmap bitmap, Stream targetStream, int targetWidth, int targetHeight, int orientation, int quality)
         {
+            using (SKBitmap pixels = new SKBitmap(targetWidth, targetHeight))
+            {
+                pixels.Erase(SKColors.Black);
+                using (SKData jpeg = pixels.Encode(SKEncodedImageFormat.Jpeg, quality))
+                {
+                    jpeg.SaveTo(targetStream);
+                }
+            }
         }
     }
 }

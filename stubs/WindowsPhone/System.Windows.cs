@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -211,10 +212,12 @@ namespace System.Windows.Interop
 
 namespace System.Windows.Threading
 {
-    // the UI thread's queue; the thread that runs it has a SynchronizationContext that posts to it
+    // the UI thread's queue and timers; the thread that runs it has a SynchronizationContext that posts to it
     public class Dispatcher
     {
         internal static Dispatcher Main;
+
+        internal readonly List<DispatcherTimer> Timers = new List<DispatcherTimer>();
 
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
 
@@ -222,8 +225,6 @@ namespace System.Windows.Threading
         {
             Main = this;
         }
-
-        internal bool Closed => this.queue.IsAddingCompleted;
 
         public void BeginInvoke(Action a)
         {
@@ -240,9 +241,27 @@ namespace System.Windows.Threading
         internal void Run()
         {
             SynchronizationContext.SetSynchronizationContext(new Context(this));
-            foreach (Action a in this.queue.GetConsumingEnumerable())
+            while (!this.queue.IsCompleted)
             {
-                a();
+                foreach (DispatcherTimer timer in this.Timers.ToArray())
+                {
+                    if (timer.Due <= DateTime.UtcNow && this.Timers.Contains(timer))
+                    {
+                        timer.Due = DateTime.UtcNow + timer.Interval;
+                        timer.OnTick();
+                    }
+                }
+
+                TimeSpan wait = Timeout.InfiniteTimeSpan;
+                if (this.Timers.Count > 0)
+                {
+                    wait = TimeSpan.FromTicks(Math.Max(0, this.Timers.Min(t => t.Due.Ticks) - DateTime.UtcNow.Ticks));
+                }
+                Action action;
+                if (this.queue.TryTake(out action, wait))
+                {
+                    action();
+                }
             }
         }
 
@@ -267,16 +286,12 @@ namespace System.Windows.Threading
         }
     }
 
-    // ticks on the UI thread at its interval, with at most one tick waiting there
+    // ticks on the UI thread at its interval; a tick that comes late is not made up
     public class DispatcherTimer
     {
+        internal DateTime Due;
+
         private readonly Dispatcher dispatcher = Dispatcher.Main;
-
-        private Timer timer;
-
-        private object running;
-
-        private int waiting;
 
         public TimeSpan Interval { get; set; }
 
@@ -284,34 +299,21 @@ namespace System.Windows.Threading
 
         public void Start()
         {
-            this.Stop();
-            object run = this.running = new object();
-            this.timer = new Timer(this.Elapsed, run, this.Interval, this.Interval);
+            this.Due = DateTime.UtcNow + this.Interval;
+            if (!this.dispatcher.Timers.Contains(this))
+            {
+                this.dispatcher.Timers.Add(this);
+            }
         }
 
         public void Stop()
         {
-            this.timer?.Dispose();
-            this.running = null;
+            this.dispatcher.Timers.Remove(this);
         }
 
-        private void Elapsed(object run)
+        internal void OnTick()
         {
-            if (this.dispatcher.Closed)
-            {
-                this.Stop();
-            }
-            else if (Interlocked.Exchange(ref this.waiting, 1) == 0)
-            {
-                this.dispatcher.BeginInvoke(() =>
-                {
-                    this.waiting = 0;
-                    if (this.running == run)
-                    {
-                        this.Tick?.Invoke(this, EventArgs.Empty);
-                    }
-                });
-            }
+            this.Tick?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -50,6 +50,20 @@ namespace wpbenchmark.Tests
             return string.Join("\n", this.lines.Snapshot().Skip(from));
         }
 
+        // the screen, once it holds the text; waits for it
+        public string WaitForScreen(string text, int seconds = 20)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            string screen = this.Screen();
+            while (!screen.Contains(text) && watch.Elapsed.TotalSeconds < seconds)
+            {
+                Thread.Sleep(100);
+                screen = this.Screen();
+            }
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
         // the first line, from line number "from" on, that holds the text; waits for it
         public string WaitFor(string text, int seconds = 20, int from = 0)
         {
