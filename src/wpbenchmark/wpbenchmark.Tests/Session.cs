@@ -32,7 +32,9 @@ namespace wpbenchmark.Tests
             this.Phone.Start();
         }
 
-        public int Count => this.lines.Snapshot().Length;
+        public string[] Output => this.lines.Snapshot();
+
+        public int Count => this.Output.Length;
 
         public void Do(params string[] commands)
         {
