@@ -202,7 +202,14 @@ namespace WindowsPhone
             }
             else if (words[0] == "slide")
             {
-                ((Slider)element).Value = double.Parse(words[2], CultureInfo.InvariantCulture);
+                if (element is Slider slider)
+                {
+                    slider.Value = double.Parse(words[2], CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    this.Print("[phone] " + words[1] + " is not a slider");
+                }
             }
             else
             {

@@ -24,7 +24,7 @@ namespace wpbenchmark.Tests
                 string device = "&deviceID=&deviceManufacturer=WP Bench Emulator&deviceName=Stand-in Phone&os=" + Environment.OSVersion;
                 Assert.Contains(Enumerable.Range(0, 9), r => url == "http://www.benchcharts.example/wpb/indexV25.php?q=" + page.RVencrypt("r=" + r + device));
 
-                session.WaitFor("[browser] failed " + url);
+                session.WaitFor("[browser] failed " + url, 60);
                 string screen = session.Screen();
                 Assert.Contains("textBlockBrowserStatus \"Can't connect\"", screen);
                 Assert.Contains("offline?", screen);
