@@ -22,13 +22,13 @@ namespace wpbenchmark.Tests
                 {
                     using (Session session = new Session())
                     {
-                        Assert.Contains("Hello, Stand-in Phone by WP Bench Emulator!", session.WaitForScreen("textBlockBrowserStatus \"(refresh)\""));
+                        Assert.Contains("Hello, Stand-in Phone by WP Bench Emulator!", session.WaitForScreen("textBlockBrowserStatus \"\\(refresh\\)\""));
 
                         session.Do("tap button1", "tap buttonSPEED");
                         string score = Regex.Match(session.WaitFor("[message] Test completed: Score: ", 120), "Score: (\\S+)\\. ").Groups[1].Value;
                         session.Do("ok");
                         session.WaitFor("&publishSpeed=true");
-                        string page = session.WaitForScreen("textBlockBrowserStatus \"(refresh)\"");
+                        string page = session.WaitForScreen("textBlockBrowserStatus \"\\(refresh\\)\"");
 
                         session.Do("tap button1");
                         string screen = session.Screen();

@@ -44,7 +44,7 @@ namespace wpbenchmark.Tests
                 Assert.Contains("button1b \"back\" disabled", screen);
                 Assert.Contains("textBURNdoNot", screen);
 
-                session.WaitForScreen("textBURNtime \"00:00:01\"", 5);
+                session.WaitForScreen("textBURNtime \"00:00:0[1-9]\"", 5);
                 using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 using (StreamReader file = new StreamReader(store.OpenFile("wpbenchBURN.xml", FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {

@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using WindowsPhone;
 using Xunit;
@@ -52,17 +53,17 @@ namespace wpbenchmark.Tests
             return string.Join("\n", this.lines.Snapshot().Skip(from));
         }
 
-        // the screen, once it holds the text; waits for it
-        public string WaitForScreen(string text, int seconds = 20)
+        // the screen, once it matches the pattern; waits for it
+        public string WaitForScreen(string pattern, int seconds = 20)
         {
             Stopwatch watch = Stopwatch.StartNew();
             string screen = this.Screen();
-            while (!screen.Contains(text) && watch.Elapsed.TotalSeconds < seconds)
+            while (!Regex.IsMatch(screen, pattern) && watch.Elapsed.TotalSeconds < seconds)
             {
                 Thread.Sleep(100);
                 screen = this.Screen();
             }
-            Assert.Contains(text, screen);
+            Assert.Matches(pattern, screen);
             return screen;
         }
 

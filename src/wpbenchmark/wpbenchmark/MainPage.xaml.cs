@@ -452,14 +452,14 @@ namespace wpbenchmark
 
             bw2.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs a)
             {
-                pocet++;
+                int hotovo = System.Threading.Interlocked.Increment(ref pocet);
 
                 this.Dispatcher.BeginInvoke(() =>
                 {
                     this.progressBar1.Value = (100.0 / pocetTiku) * pocet;
                 });
 
-                if (pocet >= pocetTiku)
+                if (hotovo >= pocetTiku)
                 {
                     this.Dispatcher.BeginInvoke(() =>
                     {
@@ -942,7 +942,7 @@ namespace wpbenchmark
         {
             using (isoStore = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                isoStore.DeleteFile("wpbenchBURN.xml");
+                if (isoStore.FileExists("wpbenchBURN.xml")) { isoStore.DeleteFile("wpbenchBURN.xml"); }
                 isoStore.Dispose();
             }
 
@@ -1098,7 +1098,7 @@ namespace wpbenchmark
 
                 using (isoStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    isoStore.DeleteFile("wpbenchBURN.xml");
+                    if (isoStore.FileExists("wpbenchBURN.xml")) { isoStore.DeleteFile("wpbenchBURN.xml"); }
                     isoStore.Dispose();
                 }
             }
@@ -1529,7 +1529,7 @@ namespace wpbenchmark
             {
                 using (isoStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    isoStore.DeleteFile("wpbenchBURN.xml");
+                    if (isoStore.FileExists("wpbenchBURN.xml")) { isoStore.DeleteFile("wpbenchBURN.xml"); }
                     isoStore.Dispose();
                 }
             }
