@@ -64,9 +64,9 @@ namespace wpbenchmark
         private string browserHomePageStart = "http://www.benchcharts.example/wpb/indexV25.php?q=";
         private string backToTestPage = "";
         
-        DispatcherTimer Timer1 = new DispatcherTimer();
-        DispatcherTimer Timer2 = new DispatcherTimer();
-        DispatcherTimer Timer4 = new DispatcherTimer();
+        DispatcherTimer TimerFPS = new DispatcherTimer();
+        DispatcherTimer TimerGPU = new DispatcherTimer();
+        DispatcherTimer TimerPublishSpeed = new DispatcherTimer();
         IsolatedStorageFile isoStore;
         IsolatedStorageFileStream stream;
         int[] partTimeDATAmem = new int[PocetZapisu];
@@ -80,7 +80,7 @@ namespace wpbenchmark
         string stopBURN = "ne";
         DateTime startTimeBURN;
         DateTime stopTimeBURN;
-        DispatcherTimer Timer3 = new DispatcherTimer();
+        DispatcherTimer TimerBURN = new DispatcherTimer();
         DispatcherTimer TimerWebBrowser = new DispatcherTimer();
         List<Uri> browserHistory = new List<Uri>();
 
@@ -743,25 +743,25 @@ namespace wpbenchmark
                 }
             }
 
-            Timer1.Interval = new TimeSpan(0, 0, 0, 0, 1);
-            Timer1.Tick -= new EventHandler(OnTimerTick);
-            Timer1.Tick += new EventHandler(OnTimerTick);
-            Timer1.Stop();
-            Timer1.Start();
+            TimerFPS.Interval = new TimeSpan(0, 0, 0, 0, 1);
+            TimerFPS.Tick -= new EventHandler(OnTimerFPSTick);
+            TimerFPS.Tick += new EventHandler(OnTimerFPSTick);
+            TimerFPS.Stop();
+            TimerFPS.Start();
 
-            Timer2.Interval = new TimeSpan(0, 0, 0, 0, (1000 / testRychlost));
-            Timer2.Tick -= new EventHandler(OnTimer2Tick);
-            Timer2.Tick += new EventHandler(OnTimer2Tick);
-            Timer2.Stop();
-            Timer2.Start();
+            TimerGPU.Interval = new TimeSpan(0, 0, 0, 0, (1000 / testRychlost));
+            TimerGPU.Tick -= new EventHandler(OnTimerGPUTick);
+            TimerGPU.Tick += new EventHandler(OnTimerGPUTick);
+            TimerGPU.Stop();
+            TimerGPU.Start();
         }
 
-        private void OnTimerTick(object sender, EventArgs e)
+        private void OnTimerFPSTick(object sender, EventArgs e)
         {
             fps[pocet]++;
         }
 
-        private void OnTimer2Tick(object sender, EventArgs e)
+        private void OnTimerGPUTick(object sender, EventArgs e)
         {
             if (pocet >= testPocetTiku)
             {
@@ -770,7 +770,7 @@ namespace wpbenchmark
                 this.speedScoreGPU = System.Math.Round(fps.Average() * testRychlost).ToString();
                 this.gpuFrames.Text = fps.Sum().ToString() + " frames, avg: " + speedScoreGPU + " F/s";
                 speedScore = speedScore + System.Math.Round(fps.Average() * testRychlost);
-                Timer1.Stop();
+                TimerFPS.Stop();
 
                 for (int kes = 0; kes < testPocetTiku + 1; kes++)
                 {
@@ -794,15 +794,15 @@ namespace wpbenchmark
                 }
                 
 
-                Timer2.Stop();
+                TimerGPU.Stop();
 
                 if (benchRunning == "ano")
                 {
-                    Timer4.Interval = new TimeSpan(0, 0, 0, 0, 200);
-                    Timer4.Tick -= new EventHandler(OnTimer4Tick);
-                    Timer4.Tick += new EventHandler(OnTimer4Tick);
-                    Timer4.Stop();
-                    Timer4.Start();
+                    TimerPublishSpeed.Interval = new TimeSpan(0, 0, 0, 0, 200);
+                    TimerPublishSpeed.Tick -= new EventHandler(OnTimerPublishSpeedTick);
+                    TimerPublishSpeed.Tick += new EventHandler(OnTimerPublishSpeedTick);
+                    TimerPublishSpeed.Stop();
+                    TimerPublishSpeed.Start();
                 }
 
                 benchRunning = "ne";
@@ -816,11 +816,11 @@ namespace wpbenchmark
             }
         }
 
-        private void OnTimer4Tick(object sender, EventArgs e)
+        private void OnTimerPublishSpeedTick(object sender, EventArgs e)
         {
             button1ss.IsEnabled = true;
 
-            Timer4.Stop();
+            TimerPublishSpeed.Stop();
 
             if (MessageBox.Show("Score: " + speedScore + ". Publish your score to WP Bench charts?", "Test completed", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
@@ -1094,7 +1094,7 @@ namespace wpbenchmark
                 this.button1b.Opacity = 1; 
                 this.textBURNdoNot.Visibility = Visibility.Collapsed;
 
-                Timer3.Stop();
+                TimerBURN.Stop();
 
                 using (isoStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
@@ -1114,10 +1114,10 @@ namespace wpbenchmark
                 this.textBURNdoNot.Visibility = Visibility.Visible;
 
                 startTimeBURN = new DateTime(1);
-                Timer3.Interval = new TimeSpan(0, 0, 0, 0, 1000);
-                Timer3.Tick -= new EventHandler(OnTimer3Tick);
-                Timer3.Tick += new EventHandler(OnTimer3Tick);
-                Timer3.Start();
+                TimerBURN.Interval = new TimeSpan(0, 0, 0, 0, 1000);
+                TimerBURN.Tick -= new EventHandler(OnTimerBURNTick);
+                TimerBURN.Tick += new EventHandler(OnTimerBURNTick);
+                TimerBURN.Start();
 
                 for (int ha = 0; ha < 4; ha++)
                 {
@@ -1159,7 +1159,7 @@ namespace wpbenchmark
             }
         }
 
-        private void OnTimer3Tick(object sender, EventArgs e)
+        private void OnTimerBURNTick(object sender, EventArgs e)
         {
             if (startTimeBURN == new DateTime(1))
             {
