@@ -483,8 +483,8 @@ namespace wpbenchmark
                         Rectangle rOne = new Rectangle();
                         rOne.Height = this.canvasCPU.Height;
                         rOne.Width = (this.canvasCPU.Width / (threadSingleTime + threadMultiTime) * (threadMultiTime)) - 2;
-                        rOne.SetValue(Canvas.LeftProperty, Convert.ToDouble(0));
-                        rOne.SetValue(Canvas.TopProperty, Convert.ToDouble(5));
+                        rOne.SetValue(Canvas.LeftProperty, 0.0);
+                        rOne.SetValue(Canvas.TopProperty, 5.0);
                         rOne.Fill = new SolidColorBrush(Colors.Gray);
                         rOne.Opacity = 0.3;
                         this.canvasCPU.Children.Add(rOne);
@@ -492,8 +492,8 @@ namespace wpbenchmark
                         Rectangle rTwo = new Rectangle();
                         rTwo.Height = this.canvasCPU.Height;
                         rTwo.Width = (this.canvasCPU.Width / (threadSingleTime + threadMultiTime) * (threadSingleTime)) - 2;
-                        rTwo.SetValue(Canvas.LeftProperty, Convert.ToDouble(4 + this.canvasCPU.Width / (threadSingleTime + threadMultiTime) * (threadMultiTime)));
-                        rTwo.SetValue(Canvas.TopProperty, Convert.ToDouble(5));
+                        rTwo.SetValue(Canvas.LeftProperty, 4 + this.canvasCPU.Width / (threadSingleTime + threadMultiTime) * (threadMultiTime));
+                        rTwo.SetValue(Canvas.TopProperty, 5.0);
                         rTwo.Fill = new SolidColorBrush(Colors.Gray);
                         rTwo.Opacity = 0.4;
                         this.canvasCPU.Children.Add(rTwo);
@@ -527,7 +527,7 @@ namespace wpbenchmark
 
                 int polozek = 0;
                 int toFillUp = System.Convert.ToInt32((1024.0 * 1024.0) * MBkPreneseni);
-                int count = System.Convert.ToInt32(System.Math.Round(System.Convert.ToDouble(toFillUp / 30000), 0));
+                int count = toFillUp / 30000;
                 int start = 0;
 
                 try
@@ -542,7 +542,7 @@ namespace wpbenchmark
                         {
                             System.Text.UTF8Encoding e = new System.Text.UTF8Encoding();
                             string value = "";
-                            value = value.PadLeft(30000, System.Convert.ToChar("0"));
+                            value = value.PadLeft(30000, '0');
                             polozek = polozek + 30000;
 
                             memoryStream.Write(e.GetBytes(value), 0, value.Length);
@@ -583,7 +583,7 @@ namespace wpbenchmark
                                     {
                                         System.Text.UTF8Encoding e = new System.Text.UTF8Encoding();
                                         string value = "";
-                                        value = value.PadLeft(30000, System.Convert.ToChar("0"));
+                                        value = value.PadLeft(30000, '0');
                                         polozek = polozek + 30000;
 
                                         stream.Write(e.GetBytes(value), 0, value.Length);
@@ -636,7 +636,7 @@ namespace wpbenchmark
 
             bw.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs a)
             {
-                this.dataTime.Text = "time: " + System.Convert.ToString(Environment.TickCount - startTime).ToString() + " ms";
+                this.dataTime.Text = "time: " + System.Convert.ToString(Environment.TickCount - startTime) + " ms";
 
                 speedScoreDATA1 = System.Math.Round((MBkPreneseni * (PocetZapisu / 2) * 1000) / (partTimeDATAmem.Sum()), 2).ToString();
                 this.memText.Text = "mem " + speedScoreDATA1 + " MB/s";
@@ -662,8 +662,8 @@ namespace wpbenchmark
                         Rectangle r = new Rectangle();
                         r.Height = (canvasDATA.Height / maxt) * (maxt - partTimeDATAmem[i]);
                         r.Width = (canvasDATA.Width / PocetZapisu) - 4;
-                        r.SetValue(Canvas.LeftProperty, Convert.ToDouble(((canvasDATA.Width - 4) / PocetZapisu) * i));
-                        r.SetValue(Canvas.TopProperty, Convert.ToDouble(canvasDATA.Height - (canvasDATA.Height / maxt * (maxt - partTimeDATAmem[i]))));
+                        r.SetValue(Canvas.LeftProperty, ((canvasDATA.Width - 4) / PocetZapisu) * i);
+                        r.SetValue(Canvas.TopProperty, canvasDATA.Height - (canvasDATA.Height / maxt * (maxt - partTimeDATAmem[i])));
                         r.Fill = new SolidColorBrush(Colors.Gray);
                         r.Opacity = 0.5;
                         this.canvasDATA.Children.Add(r);
@@ -683,8 +683,8 @@ namespace wpbenchmark
                         Rectangle r = new Rectangle();
                         r.Height = (canvasDATA.Height / maxt) * (maxt - partTimeDATAiso[i]);
                         r.Width = (canvasDATA.Width / PocetZapisu) - 4;
-                        r.SetValue(Canvas.LeftProperty, Convert.ToDouble(((canvasDATA.Width + 6) / PocetZapisu) * i));
-                        r.SetValue(Canvas.TopProperty, Convert.ToDouble(canvasDATA.Height - (canvasDATA.Height / maxt * (maxt - partTimeDATAiso[i]))));
+                        r.SetValue(Canvas.LeftProperty, ((canvasDATA.Width + 6) / PocetZapisu) * i);
+                        r.SetValue(Canvas.TopProperty, canvasDATA.Height - (canvasDATA.Height / maxt * (maxt - partTimeDATAiso[i])));
                         r.Fill = new SolidColorBrush(Colors.Gray);
                         r.Opacity = 0.6;
                         this.canvasDATA.Children.Add(r);
@@ -779,8 +779,8 @@ namespace wpbenchmark
                         Rectangle r = new Rectangle();
                         r.Height = (canvasGPU.Height / fps.Max()) * fps[kes];
                         r.Width = 3;
-                        r.SetValue(Canvas.LeftProperty, Convert.ToDouble(((canvasGPU.Width - 5) / testPocetTiku) * kes));
-                        r.SetValue(Canvas.TopProperty, Convert.ToDouble(canvasGPU.Height - (canvasGPU.Height / fps.Max() * fps[kes])));
+                        r.SetValue(Canvas.LeftProperty, ((canvasGPU.Width - 5) / testPocetTiku) * kes);
+                        r.SetValue(Canvas.TopProperty, canvasGPU.Height - (canvasGPU.Height / fps.Max() * fps[kes]));
                         r.Fill = new SolidColorBrush(Colors.Gray);
                         r.Opacity = 0.6;
                         this.canvasGPU.Children.Add(r);
@@ -972,12 +972,12 @@ namespace wpbenchmark
         {
             if (ContentPanel.Visibility == Visibility.Visible)
             {
-                if (webBrowser1.Source.AbsoluteUri.ToString().IndexOf("publishSpeed") > 1)
+                if (webBrowser1.Source.AbsoluteUri.IndexOf("publishSpeed") > 1)
                 {
                     button1_Click(this, null);
                     e.Cancel = true;
                 }
-                else if (webBrowser1.Source.AbsoluteUri.ToString().IndexOf("publishBURN") > 1)
+                else if (webBrowser1.Source.AbsoluteUri.IndexOf("publishBURN") > 1)
                 {
                     webBrowser1.Navigate(new Uri(browserHomePageStart + RVencrypt(browserHomePage), UriKind.Absolute));
                     browserHistory.Clear();
@@ -1589,11 +1589,11 @@ namespace wpbenchmark
 
             for (int k = 0; k < str.Length; k++)
             {
-                vystup = vystup + ((((int)str[k]) + cislo)).ToString().Replace("1", "q").Replace("6", "w") + "1"; //68 = D
+                vystup = vystup + (str[k] + cislo).ToString().Replace("1", "q").Replace("6", "w") + "1"; //68 = D
                 cislo = cislo - 1;
             }
 
-            return Uri.EscapeUriString(vystup.Replace("q7", "~").Replace("2q", "!").Replace("1q7", "@").Replace("9q", "$").Replace("q5", "%").Replace("q2", "^").Replace("1q", "[").Replace("w1", "(").Replace("44", ")").Replace("41", "_").Replace("51", "-").Replace("81", "`").Replace("48", "{").Replace("47", "}").Replace("89", "]").Replace("38", ".").Replace("122", "|").ToString());
+            return Uri.EscapeUriString(vystup.Replace("q7", "~").Replace("2q", "!").Replace("1q7", "@").Replace("9q", "$").Replace("q5", "%").Replace("q2", "^").Replace("1q", "[").Replace("w1", "(").Replace("44", ")").Replace("41", "_").Replace("51", "-").Replace("81", "`").Replace("48", "{").Replace("47", "}").Replace("89", "]").Replace("38", ".").Replace("122", "|"));
         }
 
         private void button1ss_Click(object sender, RoutedEventArgs e)
