@@ -859,7 +859,7 @@ namespace wpbenchmark
             Rectangle r = new Rectangle();
             r.Height = 800;
             r.Width = 140;
-            r.Fill = new SolidColorBrush(rectColors[_rand.Next(10)]);
+            r.Fill = new SolidColorBrush(rectColors[_rand.Next(rectColors.Count)]);
             r.Opacity = 0.15;
 
             // create a transform group for these animation
