@@ -541,8 +541,7 @@ namespace wpbenchmark
                         for (int i2 = 0; i2 <= count; i2++)
                         {
                             System.Text.UTF8Encoding e = new System.Text.UTF8Encoding();
-                            string value = "";
-                            value = value.PadLeft(30000, '0');
+                            string value = "".PadLeft(30000, '0');
                             polozek = polozek + 30000;
 
                             memoryStream.Write(e.GetBytes(value), 0, value.Length);
@@ -577,19 +576,14 @@ namespace wpbenchmark
                             {
                                 if (stream.CanWrite)
                                 {
-                                    MemoryStream memoryStream = new MemoryStream();
-
                                     for (int i2 = 0; i2 <= count; i2++)
                                     {
                                         System.Text.UTF8Encoding e = new System.Text.UTF8Encoding();
-                                        string value = "";
-                                        value = value.PadLeft(30000, '0');
+                                        string value = "".PadLeft(30000, '0');
                                         polozek = polozek + 30000;
 
                                         stream.Write(e.GetBytes(value), 0, value.Length);
                                     }
-
-                                    memoryStream.Close();
                                 }
                                 else
                                 {
@@ -1178,13 +1172,11 @@ namespace wpbenchmark
 
                     if (stream.CanWrite)
                     {
-                        MemoryStream memoryStream = new MemoryStream();
                         System.Text.UTF8Encoding enc = new System.Text.UTF8Encoding();
 
                         string value = System.Text.RegularExpressions.Regex.Replace(ts.ToString(), @"\.(.*)$", "");
 
                         stream.Write(enc.GetBytes(value), 0, value.Length);
-                        memoryStream.Close();
                     }
                     stream.Close();
                 }
@@ -1445,12 +1437,10 @@ namespace wpbenchmark
                         tkey = "";
                         if (stream.CanWrite)
                         {
-                            MemoryStream memoryStream = new MemoryStream();
                             System.Text.UTF8Encoding e = new System.Text.UTF8Encoding();
                             tkey = DateTime.Now.ToString("yyyyMMddHHmmssffff");
 
                             stream.Write(e.GetBytes(tkey), 0, tkey.Length);
-                            memoryStream.Close();
                         }
                         stream.Close();
                     }
@@ -1464,16 +1454,12 @@ namespace wpbenchmark
 
         public static string getDeviceName()
         {
-            string vystup = Microsoft.Phone.Info.DeviceStatus.DeviceName;
-
-            return vystup;
+            return Microsoft.Phone.Info.DeviceStatus.DeviceName;
         }
 
         public static string getDeviceManufacturer()
         {
-            string vystup = Microsoft.Phone.Info.DeviceStatus.DeviceManufacturer;
-
-            return vystup;
+            return Microsoft.Phone.Info.DeviceStatus.DeviceManufacturer;
         }
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
